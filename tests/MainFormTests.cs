@@ -33,5 +33,14 @@ namespace EasyEncrypt.Tests
             Assert.NotEqual(Data, File.ReadAllBytes(CipherFile));
             Assert.Equal(Data, File.ReadAllBytes(PlainFile));
         }
+
+        [Fact]
+        public void HelpFileIsCompiledBesideTheExe()
+        {
+            string ExeFolder = Path.GetDirectoryName(new Uri(typeof(MainForm).Assembly.CodeBase).LocalPath);
+            byte[] Help = File.ReadAllBytes(Path.Combine(ExeFolder, "EasyEncrypt.chm"));
+
+            Assert.Equal("ITSF", System.Text.Encoding.ASCII.GetString(Help, 0, 4));
+        }
     }
 }
