@@ -95,7 +95,7 @@ namespace EasyEncrypt.Classes
             OutStream.Seek(0, SeekOrigin.Begin);
             byte[] buff = new byte[OutStream.Length];
             OutStream.Read(buff, 0, buff.Length);
-            string result = Encoding.Default.GetString(buff);
+            string result = Encoding.GetEncoding(28591).GetString(buff);
             OutStream.Close();
             InStream.Close();
             return result;
@@ -106,7 +106,7 @@ namespace EasyEncrypt.Classes
         /// </summary>
         public string Decrypt(string Password, string InData)
         {
-            MemoryStream InStream = new MemoryStream(Encoding.Default.GetBytes(InData));
+            MemoryStream InStream = new MemoryStream(Encoding.GetEncoding(28591).GetBytes(InData));
             MemoryStream OutStream = new MemoryStream();
             Decrypt(Password, InStream, OutStream);
             OutStream.Seek(0, SeekOrigin.Begin);
