@@ -10,14 +10,14 @@ namespace EasyEncrypt
     {
         #region //Controls, Declarations
         internal TextBox mPassword = new TextBox();
-        internal ComboBox mKeySize = new ComboBox();
+        private ComboBox mKeySize = new ComboBox();
         internal TextBox mInFile = new TextBox();
         internal TextBox mOutFile = new TextBox();
         internal Button mEncrypt = new Button();
         internal Button mDecrypt = new Button();
-        internal Button mHelp = new Button();
-        internal ProgressBar mProgress = new ProgressBar();
-        internal Label mStatus = new Label();
+        private Button mHelp = new Button();
+        private ProgressBar mProgress = new ProgressBar();
+        private Label mStatus = new Label();
 
         private Encryption mEncryption = new Encryption();
         private HelpSystem mHelpSystem = new HelpSystem();
