@@ -89,7 +89,7 @@ namespace EasyEncrypt.Classes
         /// </summary>
         public string Encrypt(string Password, string InData)
         {
-            MemoryStream InStream = new MemoryStream(Encoding.Default.GetBytes(InData));
+            MemoryStream InStream = new MemoryStream(Encoding.UTF8.GetBytes(InData));
             MemoryStream OutStream = new MemoryStream();
             Encrypt(Password, InStream, OutStream);
             OutStream.Seek(0, SeekOrigin.Begin);
@@ -112,7 +112,7 @@ namespace EasyEncrypt.Classes
             OutStream.Seek(0, SeekOrigin.Begin);
             byte[] buff = new byte[OutStream.Length];
             OutStream.Read(buff, 0, buff.Length);
-            string result = Encoding.Default.GetString(buff);
+            string result = Encoding.UTF8.GetString(buff);
             OutStream.Close();
             InStream.Close();
             return result;
@@ -128,13 +128,11 @@ namespace EasyEncrypt.Classes
         /// <param name="OutFile">Outfile</param>
         public void Encrypt(string Password, string InFile, string OutFile)
         {
-            FileStream InStream = new FileStream(InFile, FileMode.Open, FileAccess.Read);
-            FileStream OutStream = new FileStream(OutFile, FileMode.Create, FileAccess.Write);
-
-            Encrypt(Password, InStream, OutStream);
-
-            OutStream.Close();
-            InStream.Close();
+            using (FileStream InStream = new FileStream(InFile, FileMode.Open, FileAccess.Read))
+            using (FileStream OutStream = new FileStream(OutFile, FileMode.Create, FileAccess.Write))
+            {
+                Encrypt(Password, InStream, OutStream);
+            }
         }
 
         /// <summary>
@@ -196,13 +194,11 @@ namespace EasyEncrypt.Classes
         /// <param name="OutFile">Outfile</param>
         public void Decrypt(string Password, string InFile, string OutFile)
         {
-            FileStream InStream = new FileStream(InFile, FileMode.Open, FileAccess.Read);
-            FileStream OutStream = new FileStream(OutFile, FileMode.Create, FileAccess.Write);
-
-            Decrypt(Password, InStream, OutStream);
-
-            OutStream.Close();
-            InStream.Close();
+            using (FileStream InStream = new FileStream(InFile, FileMode.Open, FileAccess.Read))
+            using (FileStream OutStream = new FileStream(OutFile, FileMode.Create, FileAccess.Write))
+            {
+                Decrypt(Password, InStream, OutStream);
+            }
         }
 
         /// <summary>
@@ -270,7 +266,7 @@ namespace EasyEncrypt.Classes
             f.Close();
             f.Dispose();
 
-            return Encoding.Default.GetString(buff);
+            return BitConverter.ToString(buff).Replace("-", "");
         }
         #endregion
     }
