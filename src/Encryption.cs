@@ -151,9 +151,9 @@ namespace EasyEncrypt.Classes
                 Rijndael Key = Rijndael.Create();
 
                 if (mKeySize == AESKeySize.Best)
-                    Key.KeySize = 256;
+                    Key.KeySize = (int)AESKeySize.Best;
                 else
-                    Key.KeySize = 128;
+                    Key.KeySize = (int)AESKeySize.Good;
 
                 Key.Key = PassKey.GetBytes(Key.KeySize / 8);
                 Key.IV = PassKey.GetBytes(16);
@@ -217,9 +217,9 @@ namespace EasyEncrypt.Classes
                 Rijndael Key = Rijndael.Create();
 
                 if (mKeySize == AESKeySize.Best)
-                    Key.KeySize = 256;
+                    Key.KeySize = (int)AESKeySize.Best;
                 else
-                    Key.KeySize = 128;
+                    Key.KeySize = (int)AESKeySize.Good;
 
                 Key.Key = PassKey.GetBytes(Key.KeySize / 8);
                 Key.IV = PassKey.GetBytes(16);
